@@ -1,0 +1,117 @@
+using System;
+using System.Windows.Forms;
+
+
+
+
+namespace PowerPlant
+{
+    public class DataCenter
+    {
+        public static string DbToString(object obj)
+        {
+            if (obj == null || obj == DBNull.Value) return "";
+            return obj.ToString();
+        }
+        public static int DbToInt(object obj)
+        {
+            if (obj == null || obj == DBNull.Value) return 0;
+            return Convert.ToInt32(obj);
+        }
+        public static DateTime DbToDateTime(object obj)
+        {
+            if (obj == null || obj == DBNull.Value) return DateTime.MinValue;
+            try
+            {
+                return Convert.ToDateTime(obj);
+            }
+            catch(Exception ex) 
+            { 
+                SysMsg.AddMsg("DbToDateTime:" + ex.Message);
+            }
+            return DateTime.MinValue;
+        }
+        public static double DbToDouble(object obj)
+        {
+            if (obj == null || obj == DBNull.Value) return 0.0;
+            double dVal = 0.0;
+            try
+            {
+                dVal = Convert.ToDouble(obj);
+            }
+            catch (Exception ex)
+            {
+                SysMsg.AddMsg("DbToDateTime:" + ex.Message);
+            }
+            return dVal;
+        }
+
+        public static UInt32 HtmlToUint(string txt, int provider) 
+        {
+            if (String.IsNullOrEmpty(txt)) return 0;
+
+            txt = txt.ToUpper();
+            txt = txt.Replace("0X", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Replace("KWH", "");            
+
+            UInt32 iVal = 0;
+            try
+            {
+                iVal = Convert.ToUInt32(txt, provider);
+            }
+            catch
+            {
+                iVal = 0;
+
+            }
+            return iVal;
+        }
+
+        public static UInt32 HtmlToUint(string txt)
+        {
+            return HtmlToUint(txt, 10);
+        }
+
+        public static Int32 HtmlToInt(string txt, int provider)
+        {
+            if (String.IsNullOrEmpty(txt)) return 0;
+
+            txt = txt.ToUpper();
+            txt = txt.Replace("0X", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Replace("KWH", "").Trim();            
+
+            Int32 iVal = 0;
+            try
+            {
+                iVal = Convert.ToInt32(txt, provider);
+            }
+            catch
+            {
+                iVal = 0;
+
+            }
+            return iVal;
+        }
+
+        public static Int32 HtmlToInt(string txt)
+        {
+            return HtmlToInt(txt, 10);
+        }
+        public static double HtmlToDouble(string txt)
+        {
+            if (String.IsNullOrEmpty(txt)) return 0;
+
+            txt = txt.ToUpper();
+            txt = txt.Replace("0X", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Replace("KWH", "");            
+
+            double iVal = 0;
+            try
+            {
+                iVal = Convert.ToDouble(txt);
+            }
+            catch
+            {
+                iVal = 0;
+            }
+            return iVal;
+        }
+    }
+}
