@@ -60,7 +60,7 @@ namespace EndPort
         /// <returns></returns>
 		public static string GetCurrLogFileName()
         {
-            return System.IO.Path.Combine(GetCurrLogDirectory(), System.IO.Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().ManifestModule.Name) + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            return System.IO.Path.Combine(GetCurrLogDirectory(), DateTime.Now.ToString("yyyyMMdd") + "_" + System.IO.Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().ManifestModule.Name) + ".log");
         }
 
         /// <summary>

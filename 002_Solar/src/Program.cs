@@ -12,7 +12,7 @@ namespace PowerPlant
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            System.SysMsg.AddMsg("检查重复实例");
+            EndPort.SysMsg.AddMsg("检查重复实例");
             Process[] mcProcess = Process.GetProcesses();
             for (int i = 0; i < mcProcess.Length; i++)
             {
@@ -59,7 +59,7 @@ namespace PowerPlant
             //月发电量信息表
             sResult = MySqliteHelper.ExecuteSql(Sql.t_MonthPower);
 
-            System.SysMsg.AddMsg("start EF " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            EndPort.SysMsg.AddMsg("start EF " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 
             Application.Run(new mainform());
         }

@@ -4,7 +4,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Data;
 using System.Data.SQLite;
-using System.Config;
+using static System.Config;
+using EndPort;
 
 namespace PowerPlant
 {
@@ -173,7 +174,7 @@ namespace PowerPlant
         /// </summary>
         public double MonthlyEnergy
         {
-            get { return OldPowerOfMonth+ TodayEnergy; }
+            get { return OldEnergyOfMonth+ TodayEnergy; }
         }
         /// <summary>
         /// 取当月发电量
@@ -188,7 +189,7 @@ namespace PowerPlant
         /// </summary>
         public double YearlyEnergy
         {
-            get { return OldPowerOfYear + TodayEnergy; }
+            get { return OldEnergyOfYear + TodayEnergy; }
         }
         /// <summary>
         /// 取当年发电量
@@ -207,7 +208,7 @@ namespace PowerPlant
                 double dPower = 0.0;
                 for (int i = 0; i < this.Count; i++)
                 {
-                    dPower += this[i].DayPower;
+                    dPower += this[i].TotalPower;
                 }
                 return dPower;
             }

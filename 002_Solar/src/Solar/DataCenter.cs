@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using EndPort;
 
 
 
@@ -51,7 +52,7 @@ namespace PowerPlant
             if (String.IsNullOrEmpty(txt)) return 0;
 
             txt = txt.ToUpper();
-            txt = txt.Replace("0X", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Replace("KWH", "");            
+            txt = txt.Replace("0X", "").Replace("KWH", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "");            
 
             UInt32 iVal = 0;
             try
@@ -76,7 +77,7 @@ namespace PowerPlant
             if (String.IsNullOrEmpty(txt)) return 0;
 
             txt = txt.ToUpper();
-            txt = txt.Replace("0X", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Replace("KWH", "").Trim();            
+            txt = txt.Replace("0X", "").Replace("KWH", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Trim();            
 
             Int32 iVal = 0;
             try
@@ -100,7 +101,7 @@ namespace PowerPlant
             if (String.IsNullOrEmpty(txt)) return 0;
 
             txt = txt.ToUpper();
-            txt = txt.Replace("0X", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Replace("KWH", "");            
+            txt = txt.Replace("0X", "").Replace("KWH", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "");            
 
             double iVal = 0;
             try

@@ -1,7 +1,8 @@
 using System;
 using System.Text;
-using System.Config;
+using static System.Config;
 using System.Data;
+using EndPort;
 
 namespace PowerPlant
 {

@@ -19,7 +19,7 @@ namespace System
         private double mPrice;
         private int mMonetaryUnit;
         private int mlastParasAddress = 1;
-        private static string mConfgFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName) + @"\Config.xml";
+        private static string mConfgFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName), "Config.xml");
 
         public static Config AppConfig;
 
