@@ -66,10 +66,10 @@ namespace PowerPlant
             mParas.QueryParas();
             if (mParas.CanUpdate)
             {
-                pgParas.Refresh();
                 mParas.CanUpdate = false;
+                pgParas.Refresh();
             }
-            if (txtLog.TextLength > 100000) txtLog.Clear();
+            if (txtLog.TextLength > 20000) txtLog.Clear();
             txtLog.AppendText(SysMsg.GetMutMsg());
             SendHeartbeat();
         }
@@ -116,7 +116,7 @@ namespace PowerPlant
             List<object[]> rows = new List<object[]>();
             foreach (Converter c in list)
             {
-                rows.Add(new object[] { c.operate_time, c.Address, c.SNString, c.InverterStatus, c.ACPower, c.DayPower, c.TotalPower, c.pPBUS, c.sPBUS,
+                rows.Add(new object[] { c.operate_time.ToString("yyyy-MM-dd HH:mm:ss"), c.Address, c.SNString, c.InverterStatus, c.ACPower, c.DayPower, c.TotalPower, c.pPBUS, c.sPBUS,
                     c.PhaseRV, c.PhaseRA, c.PhaseRP, c.PhaseSV, c.PhaseSA, c.PhaseSP, c.PhaseTV, c.PhaseTA, c.PhaseTP, c.Frequency, c.PF,
                     c.PV1_V, c.PV1_A, c.PV1_P, c.PV2_V, c.PV2_A, c.PV2_P, c.FaultState, c.AlertCode, c.Temperature, c.TemperatureOfRadiator });
             }
@@ -135,7 +135,7 @@ namespace PowerPlant
             foreach (Converter c in list)
             {
                 c.Language = mConverters.Language;
-                rows.Add(new object[] { c.Id, c.operate_time, c.SNString, c.FaultState, c.AlertCode, c.GetAlertString() });
+                rows.Add(new object[] { c.Id, c.operate_time.ToString("yyyy-MM-dd HH:mm:ss"), c.SNString, c.FaultState, c.AlertCode, c.GetAlertString() });
             }
             ShowTable(dgvAlert, "id,时间,序列号,FaultState,AlertCode,故障", rows);
         }
