@@ -8,7 +8,7 @@ function 3 for the live block (register 0, 34 registers), the serial number
 112 registers), and function 16 for the maintenance download.
 
 Usage: inverter.py PATH [--count N] [--power W] [--fault BITS] [--alert CODE]
-                        [--total kWh] [--day kWh] [--sn PREFIX]
+                        [--total kWh] [--day kWh] [--sn PREFIX] [--no-sn ADDRESS]
 """
 import argparse
 import os
@@ -78,7 +78,7 @@ def answer(inverters, f):
     inv = inverters[f[0]]
     if f[1] == 3 and f[6:8] == crc16(f[:6]):
         reg, count = struct.unpack(">HH", f[2:6])
-        data = {(0, 34): inv.live, (10000, 8): inv.serial, (0x3A98, 112): lambda: bytes(inv.paras)}.get((reg, count))
+        data = {(0, 34): inv.live, (10000, 8): inv.serial if f[0] != inv.args.no_sn else None, (0x3A98, 112): lambda: bytes(inv.paras)}.get((reg, count))
         if data:
             block = data()
             return frame(bytes([f[0], 3, len(block)]) + block)
@@ -98,6 +98,7 @@ def main():
     p.add_argument("--total", type=float, default=1000.0, help="lifetime energy before today, kWh")
     p.add_argument("--day", type=float, default=0.0, help="energy today at start, kWh")
     p.add_argument("--sn", default="SN", help="serial number prefix, followed by the address")
+    p.add_argument("--no-sn", type=int, default=0, help="address that answers no serial-number query")
     args = p.parse_args()
 
     master, slave = os.openpty()

@@ -11,6 +11,7 @@ namespace PowerPlant.Tests
         {
             Assert.Equal(230, DataCenter.HtmlToInt("230V"));
             Assert.Equal(50u, DataCenter.HtmlToUint("50HZ"));
+            Assert.Equal(230u, DataCenter.HtmlToUint("230 V"));
             Assert.Equal(26, DataCenter.HtmlToInt("0x1A", 16));
             Assert.Equal(26u, DataCenter.HtmlToUint("0x1a", 16));
             Assert.Equal(12.5, DataCenter.HtmlToDouble("12.5KWH"));

@@ -38,7 +38,7 @@ namespace PowerPlant.Tests
             Assert.Equal("SN-A", data[0].SNString);
             Assert.Equal(2, data[0].Address);
             Assert.Equal(3000, data[0].ACPower);
-            Assert.Equal(12, data[0].DayPower);
+            Assert.Equal(12.5, data[0].DayPower, 6);
 
             ConverterList alerts = new ConverterList();
             Assert.True(alerts.Read_VisitorAlert(DateTime.Now, 0, 10));

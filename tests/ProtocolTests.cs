@@ -23,7 +23,7 @@ namespace PowerPlant.Tests
             Frames.Put(data, 19, 2301);
             Frames.Put(data, 23, 1000);
             Frames.Put(data, 37, 3000);
-            Frames.Put(data, 39, 5000);
+            Frames.Put(data, 39, 5001);
             Frames.Put(data, 43, 0x0001);
             Frames.Put(data, 45, 0x0040);
             Frames.Put(data, 51, 355);
@@ -33,14 +33,14 @@ namespace PowerPlant.Tests
             Converter c = new Converter { Address = 1 };
             Assert.True(c.ParseVisitorDataFromBytes(live));
             Assert.Equal(7, c.Model);
-            Assert.Equal(0x10002 / 10, c.TotalPower);
-            Assert.Equal(12, c.DayPower);
-            Assert.Equal(230, c.PhaseRV);
+            Assert.Equal(0x10002 / 10.0, c.TotalPower, 6);
+            Assert.Equal(12.5, c.DayPower, 6);
+            Assert.Equal(230.1, c.PhaseRV, 6);
             Assert.Equal(1000, c.PhaseRP);
             Assert.Equal(3000, c.ACPower);
-            Assert.Equal(50, c.Frequency);
+            Assert.Equal(50.01, c.Frequency, 6);
             Assert.Equal(0x10040, c.FaultState);
-            Assert.Equal(35, c.Temperature);
+            Assert.Equal(35.5, c.Temperature, 6);
             Assert.Equal(1500, c.PV2_P);
 
             Assert.False(new Converter { Address = 2 }.ParseVisitorDataFromBytes(live));

@@ -283,9 +283,9 @@ namespace PowerPlant
                                 SendData = this[i].GetQueryData(3, 10000, 8);                               
                                 RecvData = DataPort.SendData(SendData, SendData.Length);
                                  txt = "";
-                                for (int j = 0; j < RecvData.Length; j++) txt += String.Format("0x{0:X2}, ", RecvData[j]);
+                                for (int j = 0; RecvData != null && j < RecvData.Length; j++) txt += String.Format("0x{0:X2}, ", RecvData[j]);
                                  SysMsg.AddMsg(txt);
-                                if (  this[i].ParseSerialNumberFromBytes(RecvData))
+                                if (RecvData != null && this[i].ParseSerialNumberFromBytes(RecvData))
                                 {
                                     SysMsg.AddMsg("解析序列号成功");
                                     this[i].iCanSave |= 0x01;  //将当前数据保存到数据库

@@ -52,7 +52,7 @@ namespace PowerPlant
             if (String.IsNullOrEmpty(txt)) return 0;
 
             txt = txt.ToUpper();
-            txt = txt.Replace("0X", "").Replace("KWH", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "");            
+            txt = txt.Replace("0X", "").Replace("KWH", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "").Trim();            
 
             UInt32 iVal = 0;
             try

@@ -522,41 +522,39 @@ namespace PowerPlant
             DataType1 = btData[7] << 8 | btData[8];
             DataType1 <<= 16;
             DataType1 |=(btData[9] << 8 | btData[10]) ;
-            DataType1 /= 10;
-            TotalPower = DataType1;
+            TotalPower = DataType1 / 10.0;
 
             int DataType2=0;
             DataType2 = btData[11] << 8 | btData[12];
             DataType2 <<= 16;
             DataType2 |= (btData[13] << 8 | btData[14]) ;
-            DataType2 /= 10;
-            DayPower = DataType2;
+            DayPower = DataType2 / 10.0;
 
 
 
-            pPBUS = (btData[15] << 8 | btData[16]) / 10;
-            sPBUS = (btData[17] << 8 | btData[18]) / 10;
+            pPBUS = (btData[15] << 8 | btData[16]) / 10.0;
+            sPBUS = (btData[17] << 8 | btData[18]) / 10.0;
 
 
 
-            PhaseRV = (btData[19] << 8 | btData[20]) / 10;
-            PhaseRA = (btData[21] << 8 | btData[22]) / 10;
+            PhaseRV = (btData[19] << 8 | btData[20]) / 10.0;
+            PhaseRA = (btData[21] << 8 | btData[22]) / 10.0;
             PhaseRP = btData[23] << 8 | btData[24];
 
 
 
-            PhaseSV = (btData[25] << 8 | btData[26]) / 10;
-            PhaseSA = (btData[27] << 8 | btData[28]) / 10;
+            PhaseSV = (btData[25] << 8 | btData[26]) / 10.0;
+            PhaseSA = (btData[27] << 8 | btData[28]) / 10.0;
             PhaseSP = btData[29] << 8 | btData[30];
 
 
-            PhaseTV = (btData[31] << 8 | btData[32]) / 10;
-            PhaseTA = (btData[33] << 8 | btData[34]) / 10;
+            PhaseTV = (btData[31] << 8 | btData[32]) / 10.0;
+            PhaseTA = (btData[33] << 8 | btData[34]) / 10.0;
             PhaseTP = btData[35] << 8 | btData[36];
 
             ACPower = btData[37] << 8 | btData[38];
-            Frequency = (btData[39] << 8 | btData[40]) / 100;
-            PF = (btData[41] << 8 | btData[42]) / 10;
+            Frequency = (btData[39] << 8 | btData[40]) / 100.0;
+            PF = (btData[41] << 8 | btData[42]) / 10.0;
 
 
 
@@ -567,20 +565,20 @@ namespace PowerPlant
             AlertCode <<= 16;
             AlertCode |= (btData[49] << 8 | btData[50]);
 
-            Temperature = (btData[51] << 8 | btData[52]) / 10;
-            TemperatureOfRadiator = (btData[53] << 8 | btData[54]) / 10;
+            Temperature = (btData[51] << 8 | btData[52]) / 10.0;
+            TemperatureOfRadiator = (btData[53] << 8 | btData[54]) / 10.0;
 
             ARM_builds = btData[55] << 8 | btData[56];
             DSP_builds = btData[57] << 8 | btData[58];
 
 
-            PV1_V = (btData[59] << 8 | btData[60]) / 10;
-            PV1_A = (btData[61] << 8 | btData[62]) / 10;
+            PV1_V = (btData[59] << 8 | btData[60]) / 10.0;
+            PV1_A = (btData[61] << 8 | btData[62]) / 10.0;
             PV1_P = btData[63] << 8 | btData[64];
 
 
-            PV2_V = (btData[65] << 8 | btData[66]) / 10;
-            PV2_A = (btData[67] << 8 | btData[68]) / 10;
+            PV2_V = (btData[65] << 8 | btData[66]) / 10.0;
+            PV2_A = (btData[67] << 8 | btData[68]) / 10.0;
             PV2_P = btData[69] << 8 | btData[70];
 
 
