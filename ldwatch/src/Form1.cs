@@ -78,13 +78,11 @@ namespace elrelio
             switch (m.Msg)
             {
                 case WM_COPYDATA:
-                    COPYDATASTRUCT mystr = new COPYDATASTRUCT();
-                    Type mytype = mystr.GetType();
-                    mystr = (COPYDATASTRUCT)m.GetLParam(mytype);
+                    COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
                     //接受接收到的值，根据消息类型相应操作
                     try
                     {
-                        dtLastRecvMessage = Convert.ToDateTime(mystr.lpData);
+                        dtLastRecvMessage = Convert.ToDateTime(cds.lpData);
                     }
                     catch (Exception ex)
                     {

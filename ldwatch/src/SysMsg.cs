@@ -113,11 +113,11 @@ namespace EndPort
                 for (int i = 0; i < strFileName.Length; i++)
                 {
                     string name = System.IO.Path.GetFileName(strFileName[i]);
-                    int year = Convert.ToInt16(System.IO.Path.GetFileName(strFileName[i]).Substring(0, 4));
-                    int mouth = Convert.ToInt16(System.IO.Path.GetFileName(strFileName[i]).Substring(4, 2));
-                    int tageday = Convert.ToInt16(System.IO.Path.GetFileName(strFileName[i]).Substring(6, 2));
+                    int year = Convert.ToInt16(name.Substring(0, 4));
+                    int month = Convert.ToInt16(name.Substring(4, 2));
+                    int day = Convert.ToInt16(name.Substring(6, 2));
                     DateTime filedate;
-                    if (DateTime.TryParse(year + "-" + mouth + "-" + tageday, out filedate))
+                    if (DateTime.TryParse(year + "-" + month + "-" + day, out filedate))
                     {
                         TimeSpan ts = DateTime.Now - filedate;//判断日期相差天数
                         if (ts.TotalDays > 30) System.IO.File.Delete(strFileName[i]);//删除相差30天以前的日志文件
@@ -136,11 +136,11 @@ namespace EndPort
         }
 
 
-        public static string GetLogFileList(int year, int mouth)
+        public static string GetLogFileList(int year, int month)
         {
             string strList = "";
 
-            string[] strFileName = System.IO.Directory.GetFiles(GetCurrLogDirectory(), year.ToString("0000") + mouth.ToString("00") + "*.log");
+            string[] strFileName = System.IO.Directory.GetFiles(GetCurrLogDirectory(), year.ToString("0000") + month.ToString("00") + "*.log");
             for (int i = 0; i < strFileName.Length; i++)
             {
                 if (i == 0)
