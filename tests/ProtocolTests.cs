@@ -65,7 +65,7 @@ namespace PowerPlant.Tests
             Frames.Put(data, 63, 5);
             Frames.Put(data, 87, 2301);
             ParasConfig p = new ParasConfig { Address = 3 };
-            Assert.True(p.ParseFromBytes_0x15000(Frames.Answer(3, data)));
+            Assert.True(p.ParseFromBytes_15000(Frames.Answer(3, data)));
             Assert.True(p.CanUpdate);
             Assert.Equal(0x0102u, p.FunctionMask);
             Assert.Equal(300u, p.TmReconnect);
@@ -84,7 +84,7 @@ namespace PowerPlant.Tests
 
             byte[] bad = Frames.Answer(3, data);
             bad[100] ^= 0x01;
-            Assert.False(new ParasConfig().ParseFromBytes_0x15000(bad));
+            Assert.False(new ParasConfig().ParseFromBytes_15000(bad));
         }
     }
 }

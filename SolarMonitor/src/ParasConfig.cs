@@ -128,7 +128,7 @@ namespace PowerPlant
         public int    ID14{get;set;}
         public int    ID15{get;set;}
         public int    Crc{get;set;}
-        public void LoadFromBytes_0x10000(byte[] btData)
+        public void LoadFromBytes_10000(byte[] btData)
         {
             for (int n = 0; n < 16; n++)
             {
@@ -197,7 +197,7 @@ namespace PowerPlant
 
                             SysMsg.AddMsg(strRecv);
 
-                            if (ParseFromBytes_0x15000(btRt) == false)
+                            if (ParseFromBytes_15000(btRt) == false)
                                 SysMsg.AddMsg("解析实时数据失败");
                         }
 
@@ -211,7 +211,7 @@ namespace PowerPlant
         }
         #endregion
 
-        public bool ParseFromBytes_0x15000(byte[] btData)
+        public bool ParseFromBytes_15000(byte[] btData)
         {
             try
             {
@@ -238,10 +238,10 @@ namespace PowerPlant
                 FunctionMask = (uint)(btData[3] << 8) | (btData[4]);
                 TmRunCheck = (uint)(btData[5] << 8) | (btData[6]);
                 TmReconnect = (uint)(btData[7] << 8) | (btData[8]);
-                VoltageLimitUpOutside = (double)(Int16)((btData[9] << 8) | (btData[10]));
-                VoltageLimitUpInside = (double)(Int16)((btData[11] << 8) | (btData[12]));
-                VoltageLimitDownInside = (double)(Int16)((btData[13] << 8) | (btData[14]));
-                VoltageLimitDownOutside = (double)(Int16)((btData[15] << 8) | (btData[16]));
+                VoltageLimitUpOutside = (Int16)((btData[9] << 8) | (btData[10]));
+                VoltageLimitUpInside = (Int16)((btData[11] << 8) | (btData[12]));
+                VoltageLimitDownInside = (Int16)((btData[13] << 8) | (btData[14]));
+                VoltageLimitDownOutside = (Int16)((btData[15] << 8) | (btData[16]));
                 TmVoltageLimitUpInside = (Int16)((btData[17] << 8) | (btData[18]));
                 TmVoltageLimitUpOutside = (Int16)((btData[19] << 8) | (btData[20]));
                 FrequencyLimitUpOutside = (Int16)((btData[21] << 8) | (btData[22]));
@@ -250,8 +250,8 @@ namespace PowerPlant
                 FrequencyLimitDownOutside = (Int16)((btData[27] << 8) | (btData[28]));
                 TmFrequencyLimitUpInside = (Int16)((btData[29] << 8) | (btData[30]));
                 TmFrequencyLimitDownInside = (Int16)((btData[31] << 8) | (btData[32]));
-                PF_SetValue = (double)((Int16)((btData[33] << 8) | (btData[34])));
-                Power_SetValue = (double)((Int16)((btData[35] << 8) | (btData[36])));
+                PF_SetValue = (Int16)((btData[33] << 8) | (btData[34]));
+                Power_SetValue = (Int16)((btData[35] << 8) | (btData[36]));
                 PV1_V_Emend = (Int16)((btData[37] << 8) | (btData[38]));
                 PV2_V_Emend = (Int16)((btData[39] << 8) | (btData[40]));
                 R_V_Emend = (Int16)((btData[41] << 8) | (btData[42]));
@@ -370,7 +370,7 @@ namespace PowerPlant
 
             for (int m = 0; m < btDownload.Length; m++)
             {
-                strDown += string.Format("{0:X2},", (byte)(btDownload[m]));
+                strDown += string.Format("{0:X2},", btDownload[m]);
             }
 
             SysMsg.AddMsg(strDown);
@@ -384,7 +384,7 @@ namespace PowerPlant
                     string strRecv = "";
                     for (int m = 0; m < btRt.Length; m++)
                     {
-                        strRecv += string.Format("0x{0:X2},", (byte)(btRt[m]));
+                        strRecv += string.Format("0x{0:X2},", btRt[m]);
                     }
 
                     SysMsg.AddMsg(strRecv);
@@ -409,7 +409,7 @@ namespace PowerPlant
 
                 byte[] buffer = new byte[120];
                 buffer[0] = Address; //modbus地址域
-                buffer[1] = (byte)16;//modbus功能码
+                buffer[1] = 16;//modbus功能码
 
                 buffer[2] = 0x00;//modbus启始地址高字节
                 buffer[3] = 0x00;//modbus起始地址低字节
