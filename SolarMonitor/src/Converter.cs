@@ -225,7 +225,7 @@ namespace PowerPlant
             string strSQL, result;
             strSQL = "select * from t_AlertList where SerialNumber='" + SqlText(SNString) + "'" + " and   date(operate_time)=date('" + operate_time.ToString("yyyy-MM-dd HH:mm:ss") + "')";
 
-            if (sqlh.CheckFiedld(strSQL) == true)
+            if (sqlh.CheckField(strSQL) == true)
             {
                 strSQL = "update t_AlertList set FaultState={3},alertCode={4},"
                     + "operate_time='{2}' "
@@ -253,7 +253,7 @@ namespace PowerPlant
             string strSQL, result;
             strSQL = "select * from t_DayPower where SerialNumber='" + SqlText(SNString) + "'" + " and date(operate_time)==date('" + operate_time.ToString("yyyy-MM-dd HH:mm:ss") + "' )";
             SysMsg.AddMsg(strSQL);
-            if (sqlh.CheckFiedld(strSQL) == true)
+            if (sqlh.CheckField(strSQL) == true)
             {
                 strSQL = "update t_DayPower set ";
                 strSQL += " SerialNumber='{0}',Address={1}";
@@ -362,7 +362,7 @@ namespace PowerPlant
             string strSQL=  "select * from t_Inverter where SerialNumber='" + SqlText(SNString) + "'";
             SysMsg.AddMsg(strSQL);
             string result;
-            if (sqlh.CheckFiedld(strSQL) == true)
+            if (sqlh.CheckField(strSQL) == true)
             {
                 strSQL = "update t_Inverter set Address=" + Address.ToString() + " where SerialNumber='" + SqlText(SNString) + "' ";
             }
@@ -518,17 +518,15 @@ namespace PowerPlant
 
              
 
-            int DataType1=0;
-            DataType1 = btData[7] << 8 | btData[8];
-            DataType1 <<= 16;
-            DataType1 |=(btData[9] << 8 | btData[10]) ;
-            TotalPower = DataType1 / 10.0;
+            int iTotalPower = btData[7] << 8 | btData[8];
+            iTotalPower <<= 16;
+            iTotalPower |=(btData[9] << 8 | btData[10]) ;
+            TotalPower = iTotalPower / 10.0;
 
-            int DataType2=0;
-            DataType2 = btData[11] << 8 | btData[12];
-            DataType2 <<= 16;
-            DataType2 |= (btData[13] << 8 | btData[14]) ;
-            DayPower = DataType2 / 10.0;
+            int iDayPower = btData[11] << 8 | btData[12];
+            iDayPower <<= 16;
+            iDayPower |= (btData[13] << 8 | btData[14]) ;
+            DayPower = iDayPower / 10.0;
 
 
 

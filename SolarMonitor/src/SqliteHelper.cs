@@ -85,7 +85,7 @@ namespace PowerPlant
         /// <summary>
         /// 查询有无记录
         /// </summary>
-        public bool CheckFiedld(string sql)
+        public bool CheckField(string sql)
         {
             DataSet ds;
             string sRet = ExecDataSet(sql, out ds);
