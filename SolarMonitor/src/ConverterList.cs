@@ -229,11 +229,11 @@ namespace PowerPlant
         public void CreatConverter(int Count)
         {
             this.Clear();
-            for (int sId = 0; sId < Count; sId++)
+            for (int i = 0; i < Count; i++)
             {
-                Converter clsIP = new Converter();
-                clsIP.Address = sId + 1;
-                this.Add(clsIP);
+                Converter converter = new Converter();
+                converter.Address = i + 1;
+                this.Add(converter);
             }
             this.Read_OldEnergyOfMonth();
             this.Read_OldEnergyOfYear();
@@ -498,16 +498,16 @@ namespace PowerPlant
         /// </summary>
         /// <param name="dtQuery">时间</param>
         /// <param name="startRow">开始行</param>
-        /// <param name="endRow">结束行</param>
+        /// <param name="rowCount">行数</param>
         /// <returns></returns>
-        public bool Read_VisitorData(DateTime dtQuery, int startRow, int endRow)
+        public bool Read_VisitorData(DateTime dtQuery, int startRow, int rowCount)
         {
             SqliteHelper sqlH = new SqliteHelper(AppConfig.DatabaseFile, false);
             //读出变换器数据
             string strSql = "SELECT  "
                         +" *,rowid as RowNumber "
                         + " FROM   t_VisitorData";
-            strSql += @" order by datetime(operate_time) asc limit  " + startRow.ToString() + "," + endRow.ToString();
+            strSql += @" order by datetime(operate_time) asc limit  " + startRow.ToString() + "," + rowCount.ToString();
 
             DataSet ds;
             string sRet = sqlH.ExecDataSet(strSql,out ds);
@@ -593,9 +593,9 @@ namespace PowerPlant
         /// </summary>
         /// <param name="dtQuery">时间</param>
         /// <param name="startRow">开始行</param>
-        /// <param name="endRow">结束行</param>
+        /// <param name="rowCount">行数</param>
         /// <returns></returns>
-        public bool Read_VisitorAlert(DateTime dtQuery, int startRow, int endRow)
+        public bool Read_VisitorAlert(DateTime dtQuery, int startRow, int rowCount)
         {
             SqliteHelper sqlH = new SqliteHelper(AppConfig.DatabaseFile, false);
             //读出变换器数据
@@ -606,7 +606,7 @@ namespace PowerPlant
             strSql += " where  ";
             strSql += @"   date(operate_time)=date('" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + @"')";
 
-            strSql += @" order by datetime(operate_time) asc limit  " + startRow.ToString() + "," + endRow.ToString();
+            strSql += @" order by datetime(operate_time) asc limit  " + startRow.ToString() + "," + rowCount.ToString();
 
             DataSet ds;
             string sRet = sqlH.ExecDataSet(strSql, out ds);

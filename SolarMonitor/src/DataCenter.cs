@@ -47,7 +47,7 @@ namespace PowerPlant
             return dVal;
         }
 
-        public static UInt32 HtmlToUint(string txt, int provider) 
+        public static UInt32 HtmlToUint(string txt, int fromBase) 
         {
             if (String.IsNullOrEmpty(txt)) return 0;
 
@@ -57,7 +57,7 @@ namespace PowerPlant
             UInt32 iVal = 0;
             try
             {
-                iVal = Convert.ToUInt32(txt, provider);
+                iVal = Convert.ToUInt32(txt, fromBase);
             }
             catch
             {
@@ -72,7 +72,7 @@ namespace PowerPlant
             return HtmlToUint(txt, 10);
         }
 
-        public static Int32 HtmlToInt(string txt, int provider)
+        public static Int32 HtmlToInt(string txt, int fromBase)
         {
             if (String.IsNullOrEmpty(txt)) return 0;
 
@@ -82,7 +82,7 @@ namespace PowerPlant
             Int32 iVal = 0;
             try
             {
-                iVal = Convert.ToInt32(txt, provider);
+                iVal = Convert.ToInt32(txt, fromBase);
             }
             catch
             {
@@ -103,16 +103,16 @@ namespace PowerPlant
             txt = txt.ToUpper();
             txt = txt.Replace("0X", "").Replace("KWH", "").Replace("V", "").Replace("M", "").Replace("S", "").Replace("W", "").Replace("HZ", "");            
 
-            double iVal = 0;
+            double dVal = 0;
             try
             {
-                iVal = Convert.ToDouble(txt);
+                dVal = Convert.ToDouble(txt);
             }
             catch
             {
-                iVal = 0;
+                dVal = 0;
             }
-            return iVal;
+            return dVal;
         }
     }
 }
