@@ -19,7 +19,7 @@ namespace System
         private double mPrice;
         private int mMonetaryUnit;
         private int mlastParasAddress = 1;
-        private static string mConfgFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName), "Config.xml");
+        private static string mConfigFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName), "Config.xml");
 
         public static Config AppConfig;
 
@@ -125,17 +125,15 @@ namespace System
 
         public static Config LoadConfig()
         {
-            string readPath = mConfgFile;
-
-            if (!File.Exists(readPath))
+            if (!File.Exists(mConfigFile))
             {
-                Config tempConfig1 = new Config();
-                tempConfig1.SaveConfig();
-                return tempConfig1;
+                Config newConfig = new Config();
+                newConfig.SaveConfig();
+                return newConfig;
             }
 
             XmlSerializer xs = new XmlSerializer(typeof(Config));
-            StreamReader read = new StreamReader(readPath);
+            StreamReader read = new StreamReader(mConfigFile);
             Config tempConfig = xs.Deserialize(read) as Config;
             read.Close();
             return tempConfig;
@@ -143,11 +141,10 @@ namespace System
 
         public void SaveConfig()
         {
-            string savePath = mConfgFile;
             XmlSerializer xs = new XmlSerializer(typeof(Config));
-            StreamWriter read = new StreamWriter(savePath);
-            xs.Serialize(read, this);
-            read.Close();
+            StreamWriter write = new StreamWriter(mConfigFile);
+            xs.Serialize(write, this);
+            write.Close();
         }
 
     }
