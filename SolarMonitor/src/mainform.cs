@@ -223,7 +223,11 @@ namespace PowerPlant
         private void btnSave_Click(object sender, EventArgs e)
         {
             AppConfig.SaveConfig();
+            while (System.Threading.Interlocked.Exchange(ref ConverterList.lckInt, 1) == 1) System.Threading.Thread.Sleep(10);
+            while (System.Threading.Interlocked.Exchange(ref ConverterList.lckIntS, 1) == 1) System.Threading.Thread.Sleep(10);
             mConverters.CreatConverter(AppConfig.Converters);
+            System.Threading.Interlocked.Exchange(ref ConverterList.lckInt, 0);
+            System.Threading.Interlocked.Exchange(ref ConverterList.lckIntS, 0);
             SetLanguage();
             ShowTitle();
             ShowReal();
