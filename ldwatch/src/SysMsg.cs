@@ -32,7 +32,6 @@ namespace EndPort
             {
                 string strTemp = listMsg[0];
                 listMsg.RemoveAt(0);
-                SaveLog(strTemp + "\r\n");
                 return strTemp + "\r\n";
             }
             return "";
