@@ -62,6 +62,7 @@ namespace PowerPlant.Tests
                 paras.MachineSeries = 9;
                 Assert.True(paras.DownloadData());
                 paras.CanUpdate = false;
+                Thread.Sleep(5100);
                 paras.QueryParas();
                 TestDb.WaitFor(() => paras.CanUpdate, 10);
                 Assert.Equal(450u, paras.TmReconnect);

@@ -308,7 +308,7 @@ namespace PowerPlant
                 strSQL += ")";
 
                 strSQL = string.Format(strSQL
-                    , sqlh.GetNewId("t_VisitorData", "id")
+                    , sqlh.GetNewId("t_DayPower", "id")
                     , SqlText(SNString)
                     , Address
                     , operate_time.ToString("yyyy-MM-dd HH:mm:ss")

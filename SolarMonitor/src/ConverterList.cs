@@ -604,7 +604,7 @@ namespace PowerPlant
                         + "rowid as RowNumber "
                         + " FROM   t_AlertList";
             strSql += " where  ";
-            strSql += @"   date(operate_time)=date('" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + @"')";
+            strSql += @"   date(operate_time)=date('" + dtQuery.ToString("yyyy-MM-dd HH:mm:ss") + @"')";
 
             strSql += @" order by datetime(operate_time) asc limit  " + startRow.ToString() + "," + rowCount.ToString();
 

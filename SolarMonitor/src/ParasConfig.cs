@@ -201,6 +201,7 @@ namespace PowerPlant
                                 SysMsg.AddMsg("解析实时数据失败");
                         }
 
+                        dtQrLast = DateTime.Now;
                         OnQuery = false;
 
                         Interlocked.Exchange(ref DataPort.lckInt, 0);
@@ -296,8 +297,8 @@ namespace PowerPlant
                 DC_T = (Int16)((btData[119] << 8) | (btData[120]));
                 LeakCurrent = (Int16)((btData[121] << 8) | (btData[122]));
                 MachineFunctionCode = (Int16)((btData[123] << 8) | (btData[124]));
-                VLimitUpOutside = ((btData[125] << 8) | (btData[126])) / 10;
-                VLimitUpInside = ((btData[127] << 8) | (btData[128])) / 10;
+                VLimitUpOutside = (double)((btData[125] << 8) | (btData[126])) / 10;
+                VLimitUpInside = (double)((btData[127] << 8) | (btData[128])) / 10;
                 TmVLimitUp = (Int16)((btData[129] << 8) | (btData[130]));
                 VLimitDownInside = (Int16)((btData[131] << 8) | (btData[132]));
                 VLimitDownOutside = (Int16)((btData[133] << 8) | (btData[134]));

@@ -133,18 +133,20 @@ namespace System
             }
 
             XmlSerializer xs = new XmlSerializer(typeof(Config));
-            StreamReader read = new StreamReader(mConfigFile);
-            Config tempConfig = xs.Deserialize(read) as Config;
-            read.Close();
-            return tempConfig;
+            using (StreamReader read = new StreamReader(mConfigFile))
+            {
+                Config tempConfig = xs.Deserialize(read) as Config;
+                return tempConfig;
+            }
         }
 
         public void SaveConfig()
         {
             XmlSerializer xs = new XmlSerializer(typeof(Config));
-            StreamWriter write = new StreamWriter(mConfigFile);
-            xs.Serialize(write, this);
-            write.Close();
+            using (StreamWriter write = new StreamWriter(mConfigFile))
+            {
+                xs.Serialize(write, this);
+            }
         }
 
     }
